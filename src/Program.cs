@@ -472,11 +472,11 @@ namespace DXFReader
             for (j = 0; j < count; j++)
             {
                 // A group code of "  0" starts a new entity. The entity collected so far is
-                // processed only after at least one entity has been gathered, which is what l == 1
+                // processed only after at least one entity has been gathered, which is what k != 0
                 // marks.
                 if (set[j, 0] == "  0")
                 {
-                    if (l == 1)
+                    if (k != 0)
                     {
                         //THe Other Data Checker is just FILLER for an if section that is finished in the pattern
                         //Basically if we don't need anything in an info type field we can take that out...
