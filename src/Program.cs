@@ -639,7 +639,7 @@ namespace DXFReader
                 cntr = 0;
                 for (j = 0; j != Data.NumPipes; j++)
                 {
-                    if (Connections[i, j] == assigned)
+                    if (Connections[j, i] == assigned)
                     {
                         sw2.WriteLine(i.ToString());
                     }

@@ -132,6 +132,15 @@ namespace DXFReader.Tests
         }
 
         [Fact]
+        public void NodeListingCountsAndWritesEachConnection()
+        {
+            string[] counts = NetworkRun.Value.Console.Split('\n').Select(line => line.Trim()).ToArray();
+
+            Assert.Equal(new[] { "0 1", "1 1", "2 2", "3 2" }, counts.SkipWhile(line => line != "0 1").Take(4));
+            Assert.Equal(new[] { "0", "1", "2", "2", "3", "3" }, Lines(NetworkRun.Value.Folder, "DataN.txt"));
+        }
+
+        [Fact]
         public void ConsoleTracesSectionsTablesLayersAndBlocks()
         {
             string drawing = Pairs("0", "SECTION", "2", "HEADER", "9", "$ACADVER", "1", "AC1009", "0", "ENDSEC",
