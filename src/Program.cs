@@ -396,8 +396,8 @@ namespace DXFReader
         private static Demands[] InitializeDemands(constants Data)
         {
 
-            Demands[] DEMANDS = new Demands[Data.MaxNodes];
-            for (int i = 0; i != Data.MaxNodes; i++)
+            Demands[] DEMANDS = new Demands[Data.MaxDemands];
+            for (int i = 0; i != Data.MaxDemands; i++)
             {
                 DEMANDS[i] = new Demands();
             }
@@ -603,7 +603,7 @@ namespace DXFReader
             int cntr = 0;
             int cntr2 = 0;
             //map the pipes to the nodes and work out the intermediate matrix
-            for (i = 0; i != Data.NumNodes; i++)
+            for (i = 0; i != Data.MaxNodes; i++)
             {
                 cntr = 0;
                 for (j = 0; j != Data.NumPipes; j++)
@@ -634,7 +634,7 @@ namespace DXFReader
                 System.Console.WriteLine("");
             }
 
-            for (i = 0; i != Data.NumNodes; i++)
+            for (i = 0; i != Data.MaxNodes; i++)
             {
                 cntr = 0;
                 for (j = 0; j != Data.NumPipes; j++)

@@ -138,6 +138,14 @@ namespace DXFReader.Tests
 
             Assert.Equal(new[] { "0 1", "1 1", "2 2", "3 2" }, counts.SkipWhile(line => line != "0 1").Take(4));
             Assert.Equal(new[] { "0", "1", "2", "2", "3", "3" }, Lines(NetworkRun.Value.Folder, "DataN.txt"));
+
+            // Node numbers above the count of nodes are listed too.
+            var sparse = Run(Drawing(
+                Line("60", "PIPE150", "10", "5", "20", "5"),
+                Text("61", "NODE-DATA", "10.25", "5.25", "7"),
+                Text("62", "NODE-DATA", "20.25", "5.25", "9")));
+
+            Assert.Equal(new[] { "7", "9" }, Lines(sparse.Folder, "DataN.txt"));
         }
 
         [Fact]
