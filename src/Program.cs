@@ -234,7 +234,6 @@ namespace DXFReader
             
 
             int ID;
-            double zz1;
             double temp;
 
 
@@ -264,9 +263,6 @@ namespace DXFReader
 
                 if (entity[5] == "DEMANDS")
                 {
-                    // zz1 is parsed before the integer conversion, so a value that is not a number
-                    // throws here first.
-                    zz1 = Convert.ToDouble(entity[15]);
                     Demands[Data.NumDemands].Quantum = 1;
                     Demands[Data.NumDemands].ID = Convert.ToInt32(entity[15]);
                     // Demand positions are shifted by +0.5 on both axes. NodalDemands compares
@@ -281,7 +277,6 @@ namespace DXFReader
 
                 if (entity[5] == "DEMANDS_P")
                 {
-                    zz1 = Convert.ToDouble(entity[15]);
                     Demands[Data.NumDemands].Quantum = 1;
                     Demands[Data.NumDemands].ID = Convert.ToInt32(entity[15]);
                     Demands[Data.NumDemands].X = Convert.ToDouble(entity[7]) + 0.5;
@@ -293,7 +288,6 @@ namespace DXFReader
 
                 if (entity[5] == "DEMANDS_I")
                 {
-                    zz1 = Convert.ToDouble(entity[15]);
                     Demands[Data.NumDemands].Quantum = 1;
                     // Industrial values may be written with a decimal part; the fallback parses
                     // them as double and rounds them with Convert.ToInt32, which rounds halves to
@@ -451,10 +445,9 @@ namespace DXFReader
             int j, k, l;
 
             int count = 0; int flag = 0;
-            string temp;
 
             //import the dxf file into an array for parsing
-            temp=ImportDXFFile(set, ref count,ref flag);
+            ImportDXFFile(set, ref count,ref flag);
 
             //reset counters
             j = 0; k = 0; l = 0;
