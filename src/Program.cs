@@ -576,8 +576,8 @@ namespace DXFReader
                 {
                     Pipe.print(sw, swL, PIPE, i);
                 }
-                // The tank block is written only when the argument equals Data.Dalsalio (1).
-                TankData(Data, sw, 1);
+                // The tank block is written only when the argument equals Data.Dalsalio.
+                TankData(Data, sw, Data.Dalsalio);
             }
 
             StreamWriter sw2 = new StreamWriter("DataN.txt");
@@ -675,17 +675,17 @@ namespace DXFReader
                         {
                             if (Math.Abs(DY) < Data.Tolerance)
                             {
-                                if (form == 1)
+                                if (form == Data.Residential)
                                 {
                                         NODE[i].Demand += ID;
                                         NODE[i].DemandType += 1;
                                 }
-                                else if (form == 2)
+                                else if (form == Data.Park)
                                 {
                                         NODE[i].Demand += ID / 540;
                                         NODE[i].DemandType += 10;
                                 }
-                                else if (form == 3)
+                                else if (form == Data.Industrial)
                                 {
                                         NODE[i].Demand += ID * 10;
                                         NODE[i].DemandType += 100;
@@ -777,8 +777,6 @@ namespace DXFReader
 
         /// <summary>
         /// Fixed limits and category codes, plus the running counts that the parse steps update.
-        /// Residential, Park and Industrial must stay 1, 2 and 3 because NodalDemands tests those
-        /// literal values.
         /// </summary>
         public class constants
         {
