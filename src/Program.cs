@@ -263,7 +263,7 @@ namespace DXFReader
 
                 if (entity[5] == "DEMANDS")
                 {
-                    Demands[Data.NumDemands].Quantum = 1;
+                    Demands[Data.NumDemands].Exists = 1;
                     Demands[Data.NumDemands].ID = Convert.ToInt32(entity[15]);
                     // Demand positions are shifted by +0.5 on both axes. NodalDemands compares
                     // them with the node position within Tolerance, so a demand label must sit 0.5
@@ -277,7 +277,7 @@ namespace DXFReader
 
                 if (entity[5] == "DEMANDS_P")
                 {
-                    Demands[Data.NumDemands].Quantum = 1;
+                    Demands[Data.NumDemands].Exists = 1;
                     Demands[Data.NumDemands].ID = Convert.ToInt32(entity[15]);
                     Demands[Data.NumDemands].X = Convert.ToDouble(entity[7]) + 0.5;
                     Demands[Data.NumDemands].Y = Convert.ToDouble(entity[9]) + 0.5;
@@ -288,7 +288,7 @@ namespace DXFReader
 
                 if (entity[5] == "DEMANDS_I")
                 {
-                    Demands[Data.NumDemands].Quantum = 1;
+                    Demands[Data.NumDemands].Exists = 1;
                     // Industrial values may be written with a decimal part; the fallback parses
                     // them as double and rounds them with Convert.ToInt32, which rounds halves to
                     // even (2.5 gives 2, 3.5 gives 4).
@@ -494,7 +494,7 @@ namespace DXFReader
                 {
                     // Appends the pair to the current entity. The buffer holds 2000 slots, so one
                     // entity with more than 1000 pairs throws.
-                    ResetEntityCounter(set, j, ref l, entity, ref k);
+                    AppendEntityPair(set, j, ref l, entity, ref k);
                 }
 
             }
@@ -711,7 +711,7 @@ namespace DXFReader
         /// Appends one code/value pair at gCount and advances gCount by 2. It sets flag1 to 1,
         /// which is passed in as k.
         /// </summary>
-        private static void ResetEntityCounter(string[,] set, int iCount, ref int gCount, string[] entity, ref int flag1)
+        private static void AppendEntityPair(string[,] set, int iCount, ref int gCount, string[] entity, ref int flag1)
         {
             entity[gCount] = set[iCount, 0];
             gCount += 1;
@@ -851,8 +851,7 @@ namespace DXFReader
         }
 
         /// <summary>
-        /// One demand label. Quantum is backed by the field named exists. The default form of -1
-        /// matches no category in NodalDemands.
+        /// One demand label. The default form of -1 matches no category in NodalDemands.
         /// </summary>
         public class Demands
         {
@@ -871,7 +870,7 @@ namespace DXFReader
                 get { return node; }
                 set { node = value; }
             }
-            public int Quantum
+            public int Exists
             {
                 get { return exists; }
                 set { exists = value; }
